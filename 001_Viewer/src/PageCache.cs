@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Imaging;
+
+/// <summary>
+/// Cache of rendered pages, one slot per page index; a null slot means that page is not loaded.
+/// </summary>
+internal class PageCache : IDisposable
+{
+    CachedPage[] _pageBitmaps;
+    PageSource _pageSource;
+    DocumentRenderer _renderer;
+    int _maxMemory;
+    int _pagesInProcess;
+
+    System.Diagnostics.Process proc;
+
+    System.Collections.Generic.Queue<int> _pageBitmapGarbageCollector;
+
+    internal CachedPage this[int index]
+    {
+        get
+        {
+            return _pageBitmaps[index];
+        }
+    }
+
+    internal bool IsLoaded(int index)
+    {
+        if (_pageBitmaps[index] == null) { return false; }
+        else
+        {
+            return true;
+        }
+    }
+
+    List<int> _pagesUsed;
+
+    /// <summary>
+    /// Removes the pin so the page becomes eligible for eviction again; unpinning an unpinned page
+    /// does nothing.
+    /// </summary>
+    internal void Unpin(int page)
+    {
+        lock (this)
+        {
+            if (_pagesUsed.Contains(page))
+            {
+                _pagesUsed.Remove(page);
+            }
+        }
+    }
+
+    private void ClearAllMemory()
+    {
+        for (int i = 0; i < _pageBitmaps.Length; i++)
+        {
+            if (_pageBitmaps[i] != null)
+            {
+                ((IDisposable)_pageBitmaps[i]).Dispose();
+                _pageBitmaps[i] = null;
+            }
+        }
+    }
+
+    private void DisposeManaged()
+    {
+        ClearAllMemory();
+    }
+
+    private void CollectGarbage()
+    {
+        int collected = 0;
+        // Evicts at most 10 queue entries per call and stops once the queue is no longer longer
+        // than the pinned set.
+        while (_pageBitmapGarbageCollector.Count > _pagesUsed.Count && collected < 10)
+        {
+            int page = _pageBitmapGarbageCollector.Dequeue();
+            if (_pageBitmaps[page] != null)
+            {
+                if (_pagesUsed.Contains(page))
+                {
+                    // A pinned page goes back to the end of the queue instead of being freed, but
+                    // it still counts toward the limit of 10.
+                    _pageBitmapGarbageCollector.Enqueue(page);
+                }
+                else
+                {
+                    CachedPage bitmap = _pageBitmaps[page];
+                    // The slot is cleared before disposing, so a reader never gets a disposed
+                    // bitmap from the indexer.
+                    _pageBitmaps[page] = null;
+                    ((IDisposable)bitmap).Dispose();
+                }
+            }
+            collected++;
+        }
+    }
+
+    protected virtual void Dispose2(bool disposing)
+    {
+        if (disposing)
+        {
+            DisposeManaged();
+        }
+        else
+        {
+            ClearAllMemory();
+        }
+    }
+
+    public void Dispose()
+    {
+        Dispose2(true);
+        GC.SuppressFinalize(this);
+    }
+}
