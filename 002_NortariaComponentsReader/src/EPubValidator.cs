@@ -61,19 +61,19 @@ namespace Nortaria.Components.Reader
             {
                 // OEBPS is preferred. When it is absent the OPS path is stored anyway, and the
                 // existence check below decides whether either folder is present.
-                if (Directory.Exists(path + "\\OEBPS"))
+                if (Directory.Exists(Path.Combine(path, "OEBPS")))
                 {
-                    pathForOPS = path + "\\OEBPS";
+                    pathForOPS = Path.Combine(path, "OEBPS");
                 }
                 else
                 {
-                    pathForOPS = path + "\\OPS";
+                    pathForOPS = Path.Combine(path, "OPS");
                 }
 
-                if (Directory.Exists(path + "\\META-INF") &&
+                if (Directory.Exists(Path.Combine(path, "META-INF")) &&
                     Directory.Exists(pathForOPS) &&
-                    System.IO.File.Exists(path + "\\META-INF\\container.xml") &&
-                    System.IO.File.Exists(path + "\\mimetype")
+                    System.IO.File.Exists(Path.Combine(path, "META-INF", "container.xml")) &&
+                    System.IO.File.Exists(Path.Combine(path, "mimetype"))
                    )
                 {
                     return true;
@@ -100,7 +100,7 @@ namespace Nortaria.Components.Reader
                 xdocForMETAINF = new XmlDocument();
                 // With no resolver, external DTDs and entities are never fetched while loading.
                 xdocForMETAINF.XmlResolver = null;
-                xdocForMETAINF.Load(path + "\\META-INF\\container.xml");
+                xdocForMETAINF.Load(Path.Combine(path, "META-INF", "container.xml"));
                 nodeForMETAINF = xdocForMETAINF.GetElementsByTagName("rootfiles");
                 nodesForMETAINF2 = xdocForMETAINF.GetElementsByTagName("rootfile");
                 if (nodeForMETAINF.Item(0) != null && nodesForMETAINF2.Item(0) != null)
@@ -142,7 +142,7 @@ namespace Nortaria.Components.Reader
             {
                 // Any read failure, such as a missing file or lack of access, is caught below and
                 // reported as invalid.
-                using (StreamReader _sr = new StreamReader(path + "\\mimetype"))
+                using (StreamReader _sr = new StreamReader(Path.Combine(path, "mimetype")))
                 {
                     string _str = _sr.ReadLine();
 
@@ -171,7 +171,7 @@ namespace Nortaria.Components.Reader
             {
                 // href is set by Validating_XML_File_Container, so this step must run after it.
                 // The href is relative to the book root, for example "OPS/content.opf".
-                string _path = path + "\\" + href;
+                string _path = Path.Combine(path, href);
                 int k = 0;
                 if (!ChkElementExist(_path, "metadata"))
                 {

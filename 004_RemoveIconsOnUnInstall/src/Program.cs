@@ -89,13 +89,13 @@ namespace RemoveIconsOnUnInstall
             // SpecialFolder.Desktop resolves only the running user's desktop, so the shared
             // all-users desktop is checked separately.
             string allDesktopPath = @"C:\Documents and Settings\All Users\Desktop";
-            if (File.Exists(desktopPath + @"\RENBETRA Cloud Courseware System.lnk"))
+            if (File.Exists(Path.Combine(desktopPath, "RENBETRA Cloud Courseware System.lnk")))
             {
-                File.Delete(desktopPath + @"\RENBETRA Cloud Courseware System.lnk");
+                File.Delete(Path.Combine(desktopPath, "RENBETRA Cloud Courseware System.lnk"));
             }
-            if (File.Exists(allDesktopPath + @"\RENBETRA Cloud Courseware System.lnk"))
+            if (File.Exists(Path.Combine(allDesktopPath, "RENBETRA Cloud Courseware System.lnk")))
             {
-                File.Delete(allDesktopPath + @"\RENBETRA Cloud Courseware System.lnk");
+                File.Delete(Path.Combine(allDesktopPath, "RENBETRA Cloud Courseware System.lnk"));
             }
 
 
@@ -103,24 +103,24 @@ namespace RemoveIconsOnUnInstall
             // Check if NIITDLS folder created for start menu option
             string programsPath = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
 
-            if (File.Exists(programsPath + @"\RENBETRA Cloud Courseware System\" + @"\RENBETRA Cloud Courseware System.lnk"))
+            if (File.Exists(Path.Combine(programsPath, "RENBETRA Cloud Courseware System", "RENBETRA Cloud Courseware System.lnk")))
             {
-                File.Delete(programsPath + @"\RENBETRA Cloud Courseware System\" + @"\RENBETRA Cloud Courseware System.lnk");
+                File.Delete(Path.Combine(programsPath, "RENBETRA Cloud Courseware System", "RENBETRA Cloud Courseware System.lnk"));
             }
 
             // Recursive delete also removes anything else left in the folder. Without it, Delete
             // throws when the folder is not empty.
-            if (Directory.Exists(programsPath + @"\RENBETRA Cloud Courseware System\"))
+            if (Directory.Exists(Path.Combine(programsPath, "RENBETRA Cloud Courseware System")))
             {
-                Directory.Delete(programsPath + @"\RENBETRA Cloud Courseware System\", true);
+                Directory.Delete(Path.Combine(programsPath, "RENBETRA Cloud Courseware System"), true);
             }
 
               // StartMenu is the parent of Programs, so this covers a product folder placed
               // directly in the Start menu. Only the shortcut is removed here.
               string startmenuPath = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
-              if (File.Exists(startmenuPath + @"\RENBETRA Cloud Courseware System\" + @"\RENBETRA Cloud Courseware System.lnk"))
+              if (File.Exists(Path.Combine(startmenuPath, "RENBETRA Cloud Courseware System", "RENBETRA Cloud Courseware System.lnk")))
               {
-                  File.Delete(startmenuPath + @"\RENBETRA Cloud Courseware System\" + @"\RENBETRA Cloud Courseware System.lnk");
+                  File.Delete(Path.Combine(startmenuPath, "RENBETRA Cloud Courseware System", "RENBETRA Cloud Courseware System.lnk"));
               }
             
 

@@ -15,7 +15,7 @@ namespace Nortaria.Components.Miscellaneous
             try
             {
                 string strTemp = pFilePath;
-                string[] strSplit = strTemp.Split('\\');
+                string[] strSplit = strTemp.Split('\\', '/');
                 string s1 = strSplit[strSplit.Length - 1].ToString();
                 string[] array = s1.Split('.');
                 string pFileName = array[0].ToString();
@@ -30,7 +30,7 @@ namespace Nortaria.Components.Miscellaneous
                     strGuid = strGuid.Substring(strGuid.Length - 10, 10);
                     pFileName = pFileName + strGuid;
                 }
-                using (Ionic.Zip.ZipFile zip1 = Ionic.Zip.ZipFile.Read(pFilePath, System.Console.Out))
+                using (Ionic.Zip.ZipFile zip1 = Ionic.Zip.ZipFile.Read(pFilePath, new Ionic.Zip.ReadOptions { StatusMessageWriter = System.Console.Out }))
                 {
                     string strBase = System.IO.Path.GetFullPath(pFileDestination + pFileName);
                     if (!strBase.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))

@@ -1,0 +1,4 @@
+using Xunit;
+
+// WinForms has one UI thread, and several tests share the registry and $HOME.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
