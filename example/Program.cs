@@ -1,5 +1,11 @@
 using System;
 using System.Collections;
+using System.IO;
+using ClientShell.ClientIDInterfaces.GetCPUID;
+using ClientShell.ClientIDInterfaces.GetMACID;
+using ClientShell.Security;
+using Nortaria.Components.Miscellaneous;
+using Nortaria.Components.Reader;
 
 /// <summary>
 /// The example program: its first argument picks what it does.
@@ -19,9 +25,30 @@ static class Program
                 }
                 Console.WriteLine("Uninstalled.");
                 return 0;
-            default:
-                Console.Error.WriteLine("usage: Example.exe uninstall");
-                return 2;
+            case "book":
+                if (args.Length != 4) break;
+                return Book(args[1], args[2], args[3]);
         }
+        Console.Error.WriteLine("usage: Example.exe uninstall | book <studentId> <encryptedBook> <destinationFolder>");
+        return 2;
+    }
+
+    /// <summary>
+    /// Decrypts the book with this machine's IDs, extracts it and validates the folder.
+    /// </summary>
+    static int Book(string studentId, string encryptedBook, string destinationFolder)
+    {
+        SecurityUtilities security = new SecurityUtilities(studentId, new GetMACID().GeClienttMACID(), new GetCPUID().GeClienttCPUID());
+        // The decrypted archive keeps the book's file name, which names the extracted folder.
+        string decrypted = Path.Combine(Path.GetTempPath(), Path.GetFileName(encryptedBook));
+        if (!security.DecryptEBook(encryptedBook, decrypted)) return 1;
+        Directory.CreateDirectory(destinationFolder);
+        string destination = Path.GetFullPath(destinationFolder) + Path.DirectorySeparatorChar;
+        string folder = Path.Combine(destination, new ZIPExtracter().ExtractEBook(decrypted, destination));
+        File.Delete(decrypted);
+        bool valid = new EPubValidator().ValidateEPub(folder);
+        Console.WriteLine(folder);
+        Console.WriteLine(valid ? "valid EPub" : "not a valid EPub");
+        return valid ? 0 : 1;
     }
 }
