@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Windows.Forms;
+using ceTe.BelleTor.Viewer;
 using ClientShell.ClientIDInterfaces.GetCPUID;
 using ClientShell.ClientIDInterfaces.GetMACID;
 using ClientShell.Security;
@@ -12,6 +14,7 @@ using Nortaria.Components.Reader;
 /// </summary>
 static class Program
 {
+    [STAThread]
     static int Main(string[] args)
     {
         switch (args.Length > 0 ? args[0] : "")
@@ -28,9 +31,25 @@ static class Program
             case "book":
                 if (args.Length != 4) break;
                 return Book(args[1], args[2], args[3]);
+            case "view":
+                if (args.Length != 2) break;
+                View(args[1]);
+                return 0;
         }
-        Console.Error.WriteLine("usage: Example.exe uninstall | book <studentId> <encryptedBook> <destinationFolder>");
+        Console.Error.WriteLine("usage: Example.exe uninstall | book <studentId> <encryptedBook> <destinationFolder> | view <file.pdf>");
         return 2;
+    }
+
+    /// <summary>
+    /// Shows the PDF in a form filled by a PdfViewer.
+    /// </summary>
+    static void View(string file)
+    {
+        Form form = new Form { Text = Path.GetFileName(file), Size = new System.Drawing.Size(800, 900) };
+        PdfViewer viewer = new PdfViewer { Dock = DockStyle.Fill };
+        form.Controls.Add(viewer);
+        viewer.Open(file);
+        Application.Run(form);
     }
 
     /// <summary>

@@ -24,17 +24,18 @@ public class SecurityUtilitiesTests
     }
 
     /// <summary>
-    /// Runs the action with a timer on this thread that closes any open form, such as a message
-    /// box; returns how many it closed.
+    /// Runs the action with a timer on this thread that closes any form it opens, such as a
+    /// message box; returns how many it closed.
     /// </summary>
     internal static int ClosingForms(Action action)
     {
         int closed = 0;
+        Form[] before = Application.OpenForms.Cast<Form>().ToArray();
         using (Timer timer = new Timer { Interval = 200 })
         {
             timer.Tick += delegate
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) { form.Close(); closed++; }
+                foreach (Form form in Application.OpenForms.Cast<Form>().Except(before).ToArray()) { form.Close(); closed++; }
             };
             timer.Start();
             action();

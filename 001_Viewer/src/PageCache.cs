@@ -36,6 +36,38 @@ internal class PageCache : IDisposable
 
     List<int> _pagesUsed;
 
+    internal PageCache(DocumentRenderer renderer, PageSource pageSource, int pageCount)
+    {
+        _renderer = renderer;
+        _pageSource = pageSource;
+        _pageBitmaps = new CachedPage[pageCount];
+        _pagesUsed = new List<int>();
+        _pageBitmapGarbageCollector = new Queue<int>();
+    }
+
+    /// <summary>
+    /// Returns the page pinned, loading and queuing it when its slot is empty; then evicts what
+    /// CollectGarbage lets go of.
+    /// </summary>
+    internal CachedPage GetPage(int index)
+    {
+        lock (this)
+        {
+            if (_pageBitmaps[index] == null)
+            {
+                _pageBitmaps[index] = _pageSource.Load(index);
+                _pageBitmapGarbageCollector.Enqueue(index);
+            }
+            if (!_pagesUsed.Contains(index))
+            {
+                _pagesUsed.Add(index);
+            }
+            CollectGarbage();
+            return _pageBitmaps[index];
+        }
+    }
+
+
     /// <summary>
     /// Removes the pin so the page becomes eligible for eviction again; unpinning an unpinned page
     /// does nothing.
