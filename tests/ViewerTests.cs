@@ -18,7 +18,7 @@ public class ViewerTests
 {
     /// <summary>
     /// Writes a three-page PDF titled "Three pages": page n says "Page n of three", page 1 has
-    /// "Hello World" and a link to page 3.
+    /// "Hello World" and a link to page 3, page 3 has "Appendix".
     /// </summary>
     internal static string MakePdf()
     {
@@ -33,6 +33,10 @@ public class ViewerTests
             {
                 page.AddText("Hello World", 12, new PdfPoint(50, 700), font);
                 page.AddLink(new ExplicitDestination(3, ExplicitDestinationType.FitPage, ExplicitDestinationCoordinates.Empty), new PdfRectangle(50, 600, 150, 620));
+            }
+            if (n == 3)
+            {
+                page.AddText("Appendix", 12, new PdfPoint(50, 700), font);
             }
         }
         string path = Path.Combine(Path.GetTempPath(), "three" + Guid.NewGuid().ToString("N") + ".pdf");

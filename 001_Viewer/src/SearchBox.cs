@@ -20,4 +20,25 @@ internal class SearchBox : System.Windows.Forms.ToolStripTextBox
             throw;
         }
     }
+
+    /// <summary>
+    /// A fixed width: Mono lays a ToolStripTextBox out with none.
+    /// </summary>
+    public override System.Drawing.Size GetPreferredSize(System.Drawing.Size constrainingSize)
+    {
+        return new System.Drawing.Size(150, 22);
+    }
+
+    /// <summary>
+    /// Enter asks the viewer to search the box's text.
+    /// </summary>
+    protected override void OnKeyDown(KeyEventArgs e)
+    {
+        base.OnKeyDown(e);
+        if (e.KeyCode == Keys.Enter)
+        {
+            e.Handled = true;
+            viewer.PdfViewer.ShowSearchDialog(Text);
+        }
+    }
 }

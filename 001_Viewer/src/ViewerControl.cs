@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,6 +15,10 @@ internal class ViewerControl : ScrollableControl
     PdfViewer _pdfViewer;
     Rectangle[] _pageBounds = new Rectangle[0];
     List<int> _pagesInView = new List<int>();
+    List<Rectangle> _highlights = new List<Rectangle>();
+    ProgressPanel _progress = new ProgressPanel();
+    PointerTool _activeTool;
+    Rectangle _selectionBand;
 
     internal ViewerControl(PdfViewer pdfViewer)
     {
@@ -21,6 +26,27 @@ internal class ViewerControl : ScrollableControl
         AutoScroll = true;
         DoubleBuffered = true;
         BackColor = Color.Gray;
+        // The progress panel lies over the page view in the PdfViewer, so it does not scroll.
+        _progress.Visible = false;
+        pdfViewer.Controls.Add(_progress);
+    }
+
+    /// <summary>
+    /// The pointer tool that gets this control's mouse events.
+    /// </summary>
+    internal PointerTool ActiveTool
+    {
+        get { return _activeTool; }
+        set { _activeTool = value; }
+    }
+
+    /// <summary>
+    /// The rectangle a text selection drag marks, in client coordinates.
+    /// </summary>
+    internal Rectangle SelectionBand
+    {
+        get { return _selectionBand; }
+        set { _selectionBand = value; }
     }
 
     internal PdfViewer PdfViewer
@@ -35,6 +61,7 @@ internal class ViewerControl : ScrollableControl
     {
         PdfDocument document = _pdfViewer.Renderer.Document;
         _pagesInView.Clear();
+        _highlights.Clear();
         _pageBounds = new Rectangle[document.PageCount];
         int top = PageGap, width = 0;
         for (int i = 0; i < _pageBounds.Length; i++)
@@ -57,6 +84,106 @@ internal class ViewerControl : ScrollableControl
         Rectangle bounds = _pageBounds[page];
         bounds.Offset(AutoScrollPosition);
         return bounds;
+    }
+
+    /// <summary>
+    /// The page under a client location, or -1.
+    /// </summary>
+    internal int PageAt(Point location)
+    {
+        for (int i = 0; i < _pageBounds.Length; i++)
+        {
+            if (PageRectangle(i).Contains(location)) return i;
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// A box in the pixels of a page's bitmap as client coordinates.
+    /// </summary>
+    internal RectangleF ToClient(int page, RectangleF box)
+    {
+        Rectangle bounds = PageRectangle(page);
+        box.Offset(bounds.Location);
+        return box;
+    }
+
+    /// <summary>
+    /// A box in client coordinates as coordinates of the whole scrolled area.
+    /// </summary>
+    internal Rectangle ToDocument(RectangleF box)
+    {
+        box.Offset(-AutoScrollPosition.X, -AutoScrollPosition.Y);
+        return Rectangle.Round(box);
+    }
+
+    /// <summary>
+    /// Highlights these boxes of the scrolled area instead of the ones before.
+    /// </summary>
+    internal void Highlight(List<Rectangle> boxes)
+    {
+        _highlights = boxes;
+        Invalidate();
+    }
+
+    /// <summary>
+    /// Searches the pages' words from the current page on, with the progress panel shown; the
+    /// first page with a match comes into view with its matches highlighted.
+    /// </summary>
+    internal bool Find(string text, MatchOptions options)
+    {
+        PdfDocument document = _pdfViewer.Renderer.Document;
+        int first = CurrentPage;
+        StringComparison comparison = (options & MatchOptions.MatchCase) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+        _progress.Bar.Maximum = document.PageCount - first;
+        _progress.Location = new Point(Left + (Width - _progress.Width) / 2, Top + (Height - _progress.Height) / 2);
+        _progress.Show();
+        _progress.BringToFront();
+        try
+        {
+            for (int index = first; index < document.PageCount; index++)
+            {
+                _progress.Bar.Value = index - first;
+                _progress.TitleLabel.Text = "Searching page " + (index + 1) + " of " + document.PageCount;
+                _progress.Update();
+                UglyToad.PdfPig.Content.Page page = document.GetPage(index);
+                List<RectangleF> matches = new List<RectangleF>();
+                foreach (UglyToad.PdfPig.Content.Word word in page.GetWords())
+                {
+                    bool match = (options & MatchOptions.WholeWord) != 0
+                        ? string.Equals(word.Text, text, comparison)
+                        : word.Text.IndexOf(text, comparison) >= 0;
+                    if (match) matches.Add(PageRenderer.ToPixels(word.BoundingBox, page.Height));
+                }
+                if (matches.Count == 0) continue;
+                ShowPage(index);
+                Highlight(matches.ConvertAll(box => ToDocument(ToClient(index, box))));
+                return true;
+            }
+            return false;
+        }
+        finally
+        {
+            _progress.Hide();
+        }
+    }
+
+    protected override void OnMouseDown(MouseEventArgs e)
+    {
+        base.OnMouseDown(e);
+        _activeTool.MouseDown(e.Location, e.Button);
+    }
+
+    protected override void OnMouseMove(MouseEventArgs e)
+    {
+        base.OnMouseMove(e);
+        _activeTool.MouseMove(e.Location, e.Button);
+    }
+
+    protected override void OnMouseUp(MouseEventArgs e)
+    {
+        base.OnMouseUp(e);
+        _activeTool.MouseUp(e.Location, e.Button);
     }
 
     /// <summary>
@@ -107,5 +234,18 @@ internal class ViewerControl : ScrollableControl
             if (!inView.Contains(page)) renderer.Cache.Unpin(page);
         }
         _pagesInView = inView;
+        using (Brush brush = new SolidBrush(Color.FromArgb(80, Color.RoyalBlue)))
+        {
+            foreach (Rectangle box in _highlights)
+            {
+                Rectangle onScreen = box;
+                onScreen.Offset(AutoScrollPosition);
+                e.Graphics.FillRectangle(brush, onScreen);
+            }
+        }
+        if (!_selectionBand.IsEmpty)
+        {
+            e.Graphics.DrawRectangle(Pens.RoyalBlue, _selectionBand);
+        }
     }
 }
