@@ -67,7 +67,6 @@ internal class PageCache : IDisposable
         }
     }
 
-
     /// <summary>
     /// Removes the pin so the page becomes eligible for eviction again; unpinning an unpinned page
     /// does nothing.
