@@ -16,6 +16,9 @@ public class RemoveDLSIconTests
         Directory.CreateDirectory(desktop);
         string shortcut = Path.Combine(desktop, "RENBETRA Cloud Courseware System.lnk");
         File.WriteAllText(shortcut, "");
+        // The shared desktop's shortcut; Mono names no shared desktop, so it stands in the current folder.
+        string shared = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory), "RENBETRA Cloud Courseware System.lnk");
+        File.WriteAllText(shared, "");
         // A process of the reader shell's name: a copy of sleep under that name.
         string shell = Path.Combine(Path.GetTempPath(), "NIITReaderShell");
         File.Copy("/bin/sleep", shell, true);
@@ -26,6 +29,7 @@ public class RemoveDLSIconTests
 
         Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\RENBETRA"));
         Assert.False(File.Exists(shortcut));
+        Assert.False(File.Exists(shared));
         Assert.True(process.WaitForExit(5000));
     }
 }

@@ -78,17 +78,19 @@ namespace RemoveIconsOnUnInstall
 
             if (RENBETRARegistryKey != null)
             {
+                RENBETRARegistryKey.Close();
                 // A key cannot delete itself, so the tree is removed through its parent SOFTWARE
                 // key. The existence check above avoids the exception DeleteSubKeyTree throws for
                 // a missing subkey.
                 softWareKey.DeleteSubKeyTree("RENBETRA");
             }
+            softWareKey.Close();
 
             // Check if desktop shortcuts are created and clean-up
             string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             // SpecialFolder.Desktop resolves only the running user's desktop, so the shared
             // all-users desktop is checked separately.
-            string allDesktopPath = @"C:\Documents and Settings\All Users\Desktop";
+            string allDesktopPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
             if (File.Exists(Path.Combine(desktopPath, "RENBETRA Cloud Courseware System.lnk")))
             {
                 File.Delete(Path.Combine(desktopPath, "RENBETRA Cloud Courseware System.lnk"));
