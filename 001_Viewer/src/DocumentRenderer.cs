@@ -111,6 +111,7 @@ internal partial class DocumentRenderer : IDisposable
         pd.PrinterSettings.Copies = 1;
         PrintDialogForm pdDialog = new PrintDialogForm(_viewer, pd, prtController);
         DialogResult result = pdDialog.ShowDialog(_viewer as IWin32Window);
+        pdDialog.Dispose();
 
         // The name is the file name of the viewer path, otherwise the document title, otherwise
         // this fixed text.
@@ -135,6 +136,7 @@ internal partial class DocumentRenderer : IDisposable
         {
             pd.Print();
         }
+        pd.Dispose();
     }
 
     protected virtual void Dispose3(bool disposing)

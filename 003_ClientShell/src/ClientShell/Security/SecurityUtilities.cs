@@ -372,7 +372,8 @@ namespace ClientShell.Security
                 _registry = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(pRegistryRoot);
                 // A missing subkey or value makes this line throw, and the method then returns an
                 // empty string.
-                strEncrptedString = _registry.GetValue(pRegistryKeyName).ToString();
+                using (_registry)
+                    strEncrptedString = _registry.GetValue(pRegistryKeyName).ToString();
 
                 strDecryptedString = ObjCryptoWrapper.DecryptString(m_str_SecurityKey, strEncrptedString, m_str_IVKey);
 
