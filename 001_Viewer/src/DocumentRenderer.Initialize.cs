@@ -7,6 +7,6 @@ internal partial class DocumentRenderer
     {
         _pdfViewer = _viewer.PdfViewer;
         _pageRenderer = new PageRenderer(_pdfDocument);
-        _renderThread = new PageCache(this, new PageSource(_pageRenderer), _pdfDocument.PageCount);
+        _pageCache = new PageCache(this, new PageSource(_pageRenderer), _pdfDocument.PageCount);
     }
 }

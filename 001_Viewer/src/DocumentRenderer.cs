@@ -16,7 +16,7 @@ internal partial class DocumentRenderer : IDisposable
     ViewerControl _viewer;
     PdfDocument _pdfDocument;
     Rectangle _DisplayRectangle;
-    PageCache _renderThread;
+    PageCache _pageCache;
     PageRenderer _pageRenderer;
     Thread _FormTextThread;
     Thread _FormInfoThread;
@@ -55,7 +55,7 @@ internal partial class DocumentRenderer : IDisposable
 
     internal PageCache Cache
     {
-        get { return _renderThread; }
+        get { return _pageCache; }
     }
 
     internal AutoResetEvent ThreadEvent
@@ -85,8 +85,8 @@ internal partial class DocumentRenderer : IDisposable
     void DisposeAllRenderThreads()
     {
         if (_FormTextThread != null) { _FormTextThread.Abort(); _FormTextThread.Join(); }
-        if (_renderThread != null) { ((IDisposable)_renderThread).Dispose(); _renderThread = null; }
-        if (_pdfDocument != null) { ((IDisposable)_pdfDocument).Dispose(); _pdfDocument = null; }
+        if (_pageCache != null) { _pageCache.Dispose(); _pageCache = null; }
+        if (_pdfDocument != null) { _pdfDocument.Dispose(); _pdfDocument = null; }
     }
 
     void DisposeManaged()
@@ -97,19 +97,19 @@ internal partial class DocumentRenderer : IDisposable
     internal void Print()
     {
         PrintDocument pd = new PrintDocument();
-        PageRange[] p2 = new PageRange[1];
+        PageRange[] ranges = new PageRange[1];
         // One range covering every page, zero-based: a 5-page document gives 0 to 4.
-        p2[0].a = 0;
-        p2[0].b = _pdfDocument.PageCount - 1;
+        ranges[0].First = 0;
+        ranges[0].Last = _pdfDocument.PageCount - 1;
 
-        PagePrinter prtController = new PagePrinter(_renderThread, p2, true, false, true, PrintOptions.USER);
+        PagePrinter pagePrinter = new PagePrinter(_pageCache, ranges, true, false, true, PrintOptions.USER);
 
         // Set here so the print dialog shows a name; it is replaced after the dialog closes.
         pd.DocumentName = _pdfDocument.Title;
 
-        pd.PrintPage += new PrintPageEventHandler(prtController.PrintPage);
+        pd.PrintPage += new PrintPageEventHandler(pagePrinter.PrintPage);
         pd.PrinterSettings.Copies = 1;
-        PrintDialogForm pdDialog = new PrintDialogForm(_viewer, pd, prtController);
+        PrintDialogForm pdDialog = new PrintDialogForm(_viewer, pd, pagePrinter);
         DialogResult result = pdDialog.ShowDialog(_viewer as IWin32Window);
         pdDialog.Dispose();
 
@@ -139,7 +139,7 @@ internal partial class DocumentRenderer : IDisposable
         pd.Dispose();
     }
 
-    protected virtual void Dispose3(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -151,7 +151,7 @@ internal partial class DocumentRenderer : IDisposable
 
     public void Dispose()
     {
-        this.Dispose3(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

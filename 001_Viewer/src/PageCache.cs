@@ -88,7 +88,7 @@ internal class PageCache : IDisposable
         {
             if (_pageBitmaps[i] != null)
             {
-                ((IDisposable)_pageBitmaps[i]).Dispose();
+                _pageBitmaps[i].Dispose();
                 _pageBitmaps[i] = null;
             }
         }
@@ -121,14 +121,14 @@ internal class PageCache : IDisposable
                     // The slot is cleared before disposing, so a reader never gets a disposed
                     // bitmap from the indexer.
                     _pageBitmaps[page] = null;
-                    ((IDisposable)bitmap).Dispose();
+                    bitmap.Dispose();
                 }
             }
             collected++;
         }
     }
 
-    protected virtual void Dispose2(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -142,7 +142,7 @@ internal class PageCache : IDisposable
 
     public void Dispose()
     {
-        Dispose2(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

@@ -41,7 +41,7 @@ internal class PagePrinter
         if (_page < 0)
         {
             _range = 0;
-            _page = _ranges[0].a;
+            _page = _ranges[0].First;
         }
         try
         {
@@ -51,13 +51,13 @@ internal class PagePrinter
         {
             _cache.Unpin(_page);
         }
-        if (_page < _ranges[_range].b)
+        if (_page < _ranges[_range].Last)
         {
             _page++;
         }
         else if (++_range < _ranges.Length)
         {
-            _page = _ranges[_range].a;
+            _page = _ranges[_range].First;
         }
         else
         {

@@ -1,8 +1,8 @@
 /// <summary>
-/// First (a) and last (b) page of a range, zero-based.
+/// First and last page of a range, zero-based.
 /// </summary>
 internal struct PageRange
 {
-    internal int a;
-    internal int b;
+    internal int First;
+    internal int Last;
 }

@@ -36,11 +36,11 @@ internal class PrintDialogForm : Form
         PageRange all = pagePrinter.Ranges[0];
         foreach (NumericUpDown box in new[] { _from, _to })
         {
-            box.Minimum = all.a + 1;
-            box.Maximum = all.b + 1;
+            box.Minimum = all.First + 1;
+            box.Maximum = all.Last + 1;
         }
-        _from.Value = all.a + 1;
-        _to.Value = all.b + 1;
+        _from.Value = all.First + 1;
+        _to.Value = all.Last + 1;
         _from.SetBounds(70, 42, 70, 20);
         _to.SetBounds(220, 42, 70, 20);
 
@@ -66,8 +66,8 @@ internal class PrintDialogForm : Form
             _printDocument.PrinterSettings.PrinterName = (string)_printers.SelectedItem;
         }
         PageRange range = new PageRange();
-        range.a = (int)Math.Min(_from.Value, _to.Value) - 1;
-        range.b = (int)Math.Max(_from.Value, _to.Value) - 1;
+        range.First = (int)Math.Min(_from.Value, _to.Value) - 1;
+        range.Last = (int)Math.Max(_from.Value, _to.Value) - 1;
         _pagePrinter.Ranges = new[] { range };
     }
 }

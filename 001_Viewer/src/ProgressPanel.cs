@@ -12,7 +12,7 @@ internal class ProgressPanel : Control
     ProgressBar myBar;
     Button close;
     Label titleLabel;
-    ResourceManager ressources;
+    ResourceManager resources;
 
     internal ProgressPanel()
     {
@@ -47,9 +47,9 @@ internal class ProgressPanel : Control
     void InitializeComponent()
     {
         this.Size = new Size(310, 50);
-        this.BackColor = Color.FromArgb(0,0,0);
+        this.BackColor = Color.Black;
 
-        ressources = new ResourceManager("ceTe.BelleTor.Viewer.ViewerForNET", Assembly.GetExecutingAssembly());
+        resources = new ResourceManager("ceTe.BelleTor.Viewer.ViewerForNET", Assembly.GetExecutingAssembly());
 
         myBar = new ProgressBar();
         myBar.Size = new Size(270, 10);
@@ -65,7 +65,7 @@ internal class ProgressPanel : Control
         close.Location = new Point(myBar.Right + 10, Height / 4);
         close.Click += new EventHandler(button_Click);
 
-        close.Image = (System.Drawing.Image)ressources.GetObject("CloseBar");
+        close.Image = (System.Drawing.Image)resources.GetObject("CloseBar");
 
         titleLabel = new Label();
         titleLabel.AutoSize = true;

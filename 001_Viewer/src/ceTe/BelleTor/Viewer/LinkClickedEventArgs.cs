@@ -7,7 +7,7 @@ namespace ceTe.BelleTor.Viewer
 	/// </summary>
 	public class LinkClickedEventArgs : EventArgs
 	{
-		private Action _link;
+		private Action _Action;
 
 		private bool _Cancel;
 
@@ -15,11 +15,11 @@ namespace ceTe.BelleTor.Viewer
 		{
 			get
 			{
-				return this._link;
+				return this._Action;
 			}
 			internal set
 			{
-				this._link = value;
+				this._Action = value;
 			}
 		}
 
