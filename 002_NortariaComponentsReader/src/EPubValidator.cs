@@ -16,8 +16,8 @@ namespace Nortaria.Components.Reader
         /// </summary>
         public static string pathForOPS;
         private XmlDocument xdocForMETAINF;
-        private XmlNodeList nodeForMETAINF;
-        private XmlNodeList nodesForMETAINF2;
+        private XmlNodeList rootfilesNodes;
+        private XmlNodeList rootfileNodes;
         private XmlNodeList nodeForOPS;
         private XmlNodeList nodeForOPS2;
         private XmlNodeList nodeForOPS3;
@@ -101,22 +101,22 @@ namespace Nortaria.Components.Reader
                 // With no resolver, external DTDs and entities are never fetched while loading.
                 xdocForMETAINF.XmlResolver = null;
                 xdocForMETAINF.Load(Path.Combine(path, "META-INF", "container.xml"));
-                nodeForMETAINF = xdocForMETAINF.GetElementsByTagName("rootfiles");
-                nodesForMETAINF2 = xdocForMETAINF.GetElementsByTagName("rootfile");
-                if (nodeForMETAINF.Item(0) != null && nodesForMETAINF2.Item(0) != null)
+                rootfilesNodes = xdocForMETAINF.GetElementsByTagName("rootfiles");
+                rootfileNodes = xdocForMETAINF.GetElementsByTagName("rootfile");
+                if (rootfilesNodes.Item(0) != null && rootfileNodes.Item(0) != null)
                 {
                     // Exactly one child node under rootfiles is required. Whitespace or comment
                     // nodes kept by the loader count toward this total.
-                    if (nodeForMETAINF[0].ChildNodes.Count == 1)
+                    if (rootfilesNodes[0].ChildNodes.Count == 1)
                     {
                         // A rootfile is accepted only with exactly two attributes, full-path and
                         // media-type. Any extra or missing attribute rejects the book.
-                        if (nodesForMETAINF2[0].Attributes.Count == 2)
+                        if (rootfileNodes[0].Attributes.Count == 2)
                         {
                             // The first attribute of the first rootfile is taken as the package
                             // document path, so the container must list full-path before
                             // media-type.
-                            href = nodesForMETAINF2[0].Attributes[0].InnerText.ToString();
+                            href = rootfileNodes[0].Attributes[0].InnerText;
                             return true;
                         }
                         else return false;
@@ -172,40 +172,40 @@ namespace Nortaria.Components.Reader
                 // href is set by Validating_XML_File_Container, so this step must run after it.
                 // The href is relative to the book root, for example "OPS/content.opf".
                 string _path = Path.Combine(path, href);
-                int k = 0;
+                int missingParts = 0;
                 if (!ChkElementExist(_path, "metadata"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 if (!ChkElementExist(_path, "manifest"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 if (!ChkElementExist(_path, "spine"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 if (!ChkChildElementExist(_path, "metadata", "dc:identifier"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 if (!ChkChildElementExist(_path, "metadata", "dc:publisher"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 if (!ChkChildElementExist(_path, "metadata", "dc:title"))
                 {
-                    k++;
+                    missingParts++;
                 }
 
                 // Every missing part is counted before deciding, though any single miss already
                 // rejects the book.
-                if (k > 0)
+                if (missingParts > 0)
                 {
                     return false;
                 }

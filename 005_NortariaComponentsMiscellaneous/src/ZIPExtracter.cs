@@ -14,11 +14,10 @@ namespace Nortaria.Components.Miscellaneous
             string strGuid = String.Empty;
             try
             {
-                string strTemp = pFilePath;
-                string[] strSplit = strTemp.Split('\\', '/');
-                string s1 = strSplit[strSplit.Length - 1].ToString();
-                string[] array = s1.Split('.');
-                string pFileName = array[0].ToString();
+                string[] strSplit = pFilePath.Split('\\', '/');
+                string strFileName = strSplit[strSplit.Length - 1];
+                string[] strNameParts = strFileName.Split('.');
+                string pFileName = strNameParts[0];
 
                 // pFileDestination is joined by plain concatenation, so it must end with a path
                 // separator or the folder lands beside it.
@@ -30,14 +29,14 @@ namespace Nortaria.Components.Miscellaneous
                     strGuid = strGuid.Substring(strGuid.Length - 10, 10);
                     pFileName = pFileName + strGuid;
                 }
-                using (Ionic.Zip.ZipFile zip1 = Ionic.Zip.ZipFile.Read(pFilePath, new Ionic.Zip.ReadOptions { StatusMessageWriter = System.Console.Out }))
+                using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(pFilePath, new Ionic.Zip.ReadOptions { StatusMessageWriter = System.Console.Out }))
                 {
                     string strBase = System.IO.Path.GetFullPath(pFileDestination + pFileName);
                     if (!strBase.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                         strBase += System.IO.Path.DirectorySeparatorChar;
                     // Every entry is checked before anything is written, so an entry resolving
                     // outside strBase stops extraction with nothing extracted.
-                    foreach (Ionic.Zip.ZipEntry entry in zip1)
+                    foreach (Ionic.Zip.ZipEntry entry in zip)
                     {
                         string strEntryPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(strBase, entry.FileName));
                         if (!strEntryPath.StartsWith(strBase, StringComparison.OrdinalIgnoreCase))
@@ -50,7 +49,7 @@ namespace Nortaria.Components.Miscellaneous
                     if (dir.Exists)
                         dir.Delete(true);
 
-                    zip1.ExtractAll(pFileDestination + pFileName, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+                    zip.ExtractAll(pFileDestination + pFileName, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
                     blnResult = true;
                 }
                 return pFileName;

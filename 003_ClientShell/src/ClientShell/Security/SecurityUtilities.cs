@@ -364,7 +364,7 @@ namespace ClientShell.Security
         public string GetDecryptedRegistryKeyValue(string pRegistryKeyName, string pRegistryRoot)
         {
             ObjCryptoWrapper = new CryptoWrapperClass();
-            string strEncrptedString = string.Empty;
+            string strEncryptedString = string.Empty;
             string strDecryptedString = string.Empty;
             try
             {
@@ -373,9 +373,9 @@ namespace ClientShell.Security
                 // A missing subkey or value makes this line throw, and the method then returns an
                 // empty string.
                 using (_registry)
-                    strEncrptedString = _registry.GetValue(pRegistryKeyName).ToString();
+                    strEncryptedString = _registry.GetValue(pRegistryKeyName).ToString();
 
-                strDecryptedString = ObjCryptoWrapper.DecryptString(m_str_SecurityKey, strEncrptedString, m_str_IVKey);
+                strDecryptedString = ObjCryptoWrapper.DecryptString(m_str_SecurityKey, strEncryptedString, m_str_IVKey);
 
 
                 return strDecryptedString;
