@@ -110,7 +110,7 @@ internal partial class DocumentRenderer : IDisposable
         pd.PrintPage += new PrintPageEventHandler(pagePrinter.PrintPage);
         pd.PrinterSettings.Copies = 1;
         PrintDialogForm pdDialog = new PrintDialogForm(_viewer, pd, pagePrinter);
-        DialogResult result = pdDialog.ShowDialog(_viewer as IWin32Window);
+        DialogResult result = pdDialog.ShowDialog(_viewer);
         pdDialog.Dispose();
 
         // The name is the file name of the viewer path, otherwise the document title, otherwise
